@@ -20,7 +20,8 @@ namespace KNmCahexWCF
         }
     }
 
-    [System.ServiceModel.ServiceBehavior(InstanceContextMode = System.ServiceModel.InstanceContextMode.PerSession)]
+    // IncludeExceptionDetailInFaults: Mono solo pone el mensaje de la FaultException en la falla que envia con esta opcion.
+    [System.ServiceModel.ServiceBehavior(InstanceContextMode = System.ServiceModel.InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class Servidor : IBridgeService
     {
         // Tablas y parametros de cada proveedor, compartidos por todas las sesiones.
