@@ -16,7 +16,7 @@ namespace Tests
         {
             System.Net.Sockets.TcpListener libre = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             libre.Start();
-            direccion = "localhost:" + ((System.Net.IPEndPoint)libre.LocalEndpoint).Port;
+            direccion = "127.0.0.1:" + ((System.Net.IPEndPoint)libre.LocalEndpoint).Port;
             libre.Stop();
             host = KNmCahexWCF.Servidor.Abrir(direccion, "KNmCahexWCF");
             kactus.Set_Appserver(direccion, "KNmCahexWCF");

@@ -12,7 +12,7 @@ namespace KNmCahexWCF
     {
         public static void Main(string[] args)
         {
-            string direccion = args.Length > 0 ? args[0] : "localhost:8733";
+            string direccion = args.Length > 0 ? args[0] : "127.0.0.1:8733";
             string servicio = args.Length > 1 ? args[1] : "KNmCahexWCF";
             Servidor.Abrir(direccion, servicio);
             Console.WriteLine("Servidor de aplicaciones en net.tcp://" + direccion + "/" + servicio);
@@ -41,7 +41,8 @@ namespace KNmCahexWCF
             return host;
         }
 
-        private void Registrar(string operacion, params object[] datos)
+        // Escribe la linea de cada llamada; toda operacion menos BuscarFechaServidor y ProgramLogin exige sesion iniciada.
+        private void Recibir(string operacion, params object[] datos)
         {
             Console.WriteLine(operacion + " " + string.Join(" ", datos));
             if (usuario == null && operacion != "BuscarFechaServidor" && operacion != "ProgramLogin")
@@ -58,7 +59,7 @@ namespace KNmCahexWCF
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
-            Registrar("AS_ApplyUpdates", ProviderName);
+            Recibir("AS_ApplyUpdates", ProviderName);
             string[] registros = System.Text.Encoding.UTF8.GetString((byte[])Delta).Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
             lock (tablas)
             {
@@ -72,7 +73,7 @@ namespace KNmCahexWCF
 
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object[] Params, ref object OwnerData)
         {
-            Registrar("AS_GetRecords", ProviderName, Count);
+            Recibir("AS_GetRecords", ProviderName, Count);
             lock (tablas)
             {
                 List<string> registros = Tabla(ProviderName);
@@ -85,20 +86,20 @@ namespace KNmCahexWCF
 
         public object AS_DataRequest(string ProviderName, object[] Data)
         {
-            Registrar("AS_DataRequest", ProviderName);
+            Recibir("AS_DataRequest", ProviderName);
             return Data;
         }
 
         public object AS_GetProviderNames()
         {
-            Registrar("AS_GetProviderNames");
+            Recibir("AS_GetProviderNames");
             lock (tablas)
                 return string.Join(",", tablas.Keys);
         }
 
         public object AS_GetParams(string ProviderName, ref object OwnerData)
         {
-            Registrar("AS_GetParams", ProviderName);
+            Recibir("AS_GetParams", ProviderName);
             lock (tablas)
             {
                 Tabla(ProviderName);
@@ -110,20 +111,20 @@ namespace KNmCahexWCF
 
         public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData)
         {
-            Registrar("AS_RowRequest", ProviderName, RequestType);
+            Recibir("AS_RowRequest", ProviderName, RequestType);
             return Row;
         }
 
         public void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData)
         {
-            Registrar("AS_Execute", ProviderName, CommandText);
+            Recibir("AS_Execute", ProviderName, CommandText);
             lock (tablas)
                 Tabla(ProviderName);
         }
 
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            Registrar("ProgramLogin", pDataIN);
+            Recibir("ProgramLogin", pDataIN);
             if (pDataIN.Length == 0 || string.IsNullOrEmpty(Convert.ToString(pDataIN[0])))
             {
                 pDataOUT = new object[0];
@@ -138,42 +139,42 @@ namespace KNmCahexWCF
 
         public int Generic(object[] pDataIN, out object[] pDataOUT)
         {
-            Registrar("Generic", pDataIN);
+            Recibir("Generic", pDataIN);
             pDataOUT = pDataIN;
             return pDataIN.Length;
         }
 
         public DateTime BuscarFechaServidor()
         {
-            Registrar("BuscarFechaServidor");
+            Recibir("BuscarFechaServidor");
             return DateTime.Now;
         }
 
         public void ActualizarSalidas(string pStCodProg)
         {
-            Registrar("ActualizarSalidas", pStCodProg);
+            Recibir("ActualizarSalidas", pStCodProg);
         }
 
         public void BuscarPathProgramaArreglo(object[] pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object[] pDataOUT)
         {
-            Registrar("BuscarPathProgramaArreglo", pArrPrograma);
+            Recibir("BuscarPathProgramaArreglo", pArrPrograma);
             pDataOUT = pArrPrograma.Select(codigo => (object)(codigo + ".exe")).ToArray();
         }
 
         public int GenerarRMT(object[] pDataIN)
         {
-            Registrar("GenerarRMT", pDataIN);
+            Recibir("GenerarRMT", pDataIN);
             return pDataIN.Length;
         }
 
         public void AsignaEmpresa(object[] pDataIN)
         {
-            Registrar("AsignaEmpresa", pDataIN);
+            Recibir("AsignaEmpresa", pDataIN);
         }
 
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            Registrar("EjecutarSQL", pDataIN);
+            Recibir("EjecutarSQL", pDataIN);
             if (pDataIN.Length == 0 || string.IsNullOrEmpty(Convert.ToString(pDataIN[0])))
             {
                 pDataOUT = new object[0];
@@ -187,7 +188,7 @@ namespace KNmCahexWCF
 
         public int Procesar(object[] pDataIn, out object[] pDataOut, out string pStError)
         {
-            Registrar("Procesar", pDataIn);
+            Recibir("Procesar", pDataIn);
             pDataOut = pDataIn;
             pStError = "";
             return 0;
@@ -195,7 +196,7 @@ namespace KNmCahexWCF
 
         public int Progreso(object[] pDataIn, out object[] pDataOut, out string pStError)
         {
-            Registrar("Progreso", pDataIn);
+            Recibir("Progreso", pDataIn);
             pDataOut = pDataIn;
             pStError = "";
             return 0;
