@@ -6,7 +6,7 @@ namespace KNmCahexBD
     [System.Runtime.InteropServices.Guid("7A58E7BF-1DCA-4DC7-8796-DDD3285D74DB")]
     public interface IKNmCahex
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStServicio);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

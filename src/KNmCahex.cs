@@ -18,8 +18,8 @@ namespace KNmCahexBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_Servidor;
+        private string g_Servicio;
 
 
 
@@ -239,16 +239,16 @@ namespace KNmCahexBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_Servidor, g_Servicio);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStServicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = (new KactusDiscovery.ServiceWrapper<ServiceReference.IBridgeService>(valueA,valueB)).Channel;
+            g_Servidor = pStServidor;
+            g_Servicio = pStServicio;
+            com = (new KactusDiscovery.ServiceWrapper<ServiceReference.IBridgeService>(pStServidor,pStServicio)).Channel;
         }
         #region Definiciones funciones
         

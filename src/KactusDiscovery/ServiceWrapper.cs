@@ -7,12 +7,12 @@ namespace KactusDiscovery
     {
         public T Channel { get; private set; }
 
-        // valueA: host:puerto del servidor de aplicaciones; valueB: nombre del servicio.
-        public ServiceWrapper(string valueA, string valueB)
+        // servidor: host:puerto del servidor de aplicaciones; servicio: nombre del servicio.
+        public ServiceWrapper(string servidor, string servicio)
         {
             System.ServiceModel.ChannelFactory<T> factory = new System.ServiceModel.ChannelFactory<T>(
                 new System.ServiceModel.NetTcpBinding(System.ServiceModel.SecurityMode.None),
-                new System.ServiceModel.EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+                new System.ServiceModel.EndpointAddress("net.tcp://" + servidor + "/" + servicio));
             SerializadorTiposConocidos.Aplicar(factory.Endpoint);
             Channel = factory.CreateChannel();
         }
