@@ -269,13 +269,13 @@ namespace KNmCahexBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                p_data_out = (object)0;
+                p_data_out = 0;
                 p_txtError = e.Message;
                 return 0;
             }
             catch (System.TimeoutException e)
             {
-                p_data_out = (object)0;
+                p_data_out = 0;
                 p_txtError = e.Message;
                 return 0;
             }
@@ -393,8 +393,7 @@ namespace KNmCahexBD
             try
             {
                 object[] paraArreglo = (object[])pDataIN;
-                int i = com.GenerarRMT(paraArreglo);
-                return i;
+                return com.GenerarRMT(paraArreglo);
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -491,13 +490,13 @@ namespace KNmCahexBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                pDataOut = (object)0;
+                pDataOut = 0;
                 pStError = e.Message;
                 return 0;
             }
             catch (System.TimeoutException e)
             {
-                pDataOut = (object )0;
+                pDataOut = 0;
                 pStError = e.Message;
                 return 0;
             }
