@@ -454,8 +454,8 @@ namespace KNmCahexBD
             catch (System.ServiceModel.CommunicationException e)
             {
                 InicializaServer();
-                object[] paraArreglo1 = (object[])pDataIN;
-                i = com.EjecutarSQL(paraArreglo1, out pDataOUTAux, out pStError);
+                object[] paraArreglo = (object[])pDataIN;
+                i = com.EjecutarSQL(paraArreglo, out pDataOUTAux, out pStError);
                 pDataOUT = pDataOUTAux;
                 return i;
 
@@ -463,8 +463,8 @@ namespace KNmCahexBD
             catch (System.TimeoutException e)
             {
                 InicializaServer();
-                object[] paraArreglo1 = (object[])pDataIN;
-                i = com.EjecutarSQL(paraArreglo1, out pDataOUTAux, out pStError);
+                object[] paraArreglo = (object[])pDataIN;
+                i = com.EjecutarSQL(paraArreglo, out pDataOUTAux, out pStError);
                 pDataOUT = pDataOUTAux;
                 return i;
 
